@@ -790,23 +790,23 @@ namespace GNCommonTypes
             lsRep4.destLPV.gnAddr = GNAddressPool.a4; //GNAddress类型
             lsRep4.destLPV.posData = PositionDataPool.mpd1;    //MinimumPositionData类型
             
-            lsRep4.comHeader.version = 0;       //协议版本
-            lsRep4.comHeader.embPType = EmbeddedPacketType.ANY;     //嵌入的包类型：0-ANY；1-BTP-A ；2-BTP-B;3-IPv6。
-            lsRep4.comHeader.hdType = HeaderType.LS_REPLY;        //报头类型
-            lsRep4.comHeader.stationType = GNStationType.VEHICLE; //车辆类型
-            lsRep4.comHeader.payloadlength = 0;     //负载长度
-            lsRep4.comHeader.trafficClass = GNPacket.InitialTrafficClass;     // （第6-7位）优先级
-            lsRep4.comHeader.hopLimit = 1;          //跳数限制（最大跳数）
-            lsRep4.comHeader.senderLPV.gnAddr = GNAddressPool.a3;         //GNAddress类型    sender的基于网络的GeoNetworkingAddress
-            lsRep4.comHeader.senderLPV.posData = PositionDataPool.mpd1;    //MinimumPositionData类型   sender的最小的位置数据：纬度、经度
-            lsRep4.comHeader.senderLPV.addData = PositionDataPool.apd1;    //AdditionalPositionData类型    sender的附加位置信息：速度、加速度、航迹、高度等
-            lsRep4.seqNumber = 1;       //单跳传输中此字段消息种类区分；多跳传输中此字段用于区分重复报头
-            lsRep4.lifeTime = 1000;     //有效时间，若为0则报废
-            lsRep4.sourceLPV.gnAddr = GNAddressPool.a3;       //【源Long位置点类型】GNAddress类型  源车辆的基于网络的GeoNetworkingAddress
-            lsRep4.sourceLPV.posData = PositionDataPool.mpd1; //【源Long位置点类型】MinimumPositionData类型 源车辆的最小的位置数据：纬度、经度
-            lsRep4.sourceLPV.addData = PositionDataPool.apd1; //【源Long位置点类型】AdditionalPositionData类型源车辆的附加位置信息：速度、加速度、航迹、高度等
-            lsRep4.destLPV.gnAddr = GNAddressPool.a4; //GNAddress类型
-            lsRep4.destLPV.posData = PositionDataPool.mpd1;    //MinimumPositionData类型
+            lsRep5.comHeader.version = 0;       //协议版本
+            lsRep5.comHeader.embPType = EmbeddedPacketType.ANY;     //嵌入的包类型：0-ANY；1-BTP-A ；2-BTP-B;3-IPv6。
+            lsRep5.comHeader.hdType = HeaderType.LS_REPLY;        //报头类型
+            lsRep5.comHeader.stationType = GNStationType.VEHICLE; //车辆类型
+            lsRep5.comHeader.payloadlength = 0;     //负载长度
+            lsRep5.comHeader.trafficClass = GNPacket.InitialTrafficClass;     // （第6-7位）优先级
+            lsRep5.comHeader.hopLimit = 1;          //跳数限制（最大跳数）
+            lsRep5.comHeader.senderLPV.gnAddr = GNAddressPool.a3;         //GNAddress类型    sender的基于网络的GeoNetworkingAddress
+            lsRep5.comHeader.senderLPV.posData = PositionDataPool.mpd1;    //MinimumPositionData类型   sender的最小的位置数据：纬度、经度
+            lsRep5.comHeader.senderLPV.addData = PositionDataPool.apd1;    //AdditionalPositionData类型    sender的附加位置信息：速度、加速度、航迹、高度等
+            lsRep5.seqNumber = 1;       //单跳传输中此字段消息种类区分；多跳传输中此字段用于区分重复报头
+            lsRep5.lifeTime = 1000;     //有效时间，若为0则报废
+            lsRep5.sourceLPV.gnAddr = GNAddressPool.a3;       //【源Long位置点类型】GNAddress类型  源车辆的基于网络的GeoNetworkingAddress
+            lsRep5.sourceLPV.posData = PositionDataPool.mpd1; //【源Long位置点类型】MinimumPositionData类型 源车辆的最小的位置数据：纬度、经度
+            lsRep5.sourceLPV.addData = PositionDataPool.apd1; //【源Long位置点类型】AdditionalPositionData类型源车辆的附加位置信息：速度、加速度、航迹、高度等
+            lsRep5.destLPV.gnAddr = GNAddressPool.a4; //GNAddress类型
+            lsRep5.destLPV.posData = PositionDataPool.mpd1;    //MinimumPositionData类型
         }
     }
 

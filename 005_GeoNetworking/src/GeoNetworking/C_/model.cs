@@ -238,8 +238,8 @@ namespace GeoNetworking {
         private static GNCommonTypes.GNPacket CreateLSRequest(GNCommonTypes.GNAddress destAddr) {
             GNCommonTypes.GNPacket temp = new GNCommonTypes.GNPacket();
             temp.comHeader.version = GNCommonTypes.MIB.itsGnProtocolVersion;
-            temp.comHeader.embPType = GNCommonTypes.EmbeddedPacketType.singleHop;
-            temp.comHeader.hdType = GNCommonTypes.HeaderType.LSRequest;
+            temp.comHeader.embPType = GNCommonTypes.EmbeddedPacketType.ANY;
+            temp.comHeader.hdType = GNCommonTypes.HeaderType.LS_REQUEST;
             temp.comHeader.stationType = GNCommonTypes.MIB.itsGnStationtype;
             temp.comHeader.payloadlength = 0;
             temp.comHeader.trafficClass = GNCommonTypes.GNPacket.InitialTrafficClass;
@@ -259,8 +259,8 @@ namespace GeoNetworking {
         private static GNCommonTypes.GNPacket CreateLSReply(GNCommonTypes.LongPositionVector destLPV) {
             GNCommonTypes.GNPacket temp = new GNCommonTypes.GNPacket();
             temp.comHeader.version = GNCommonTypes.MIB.itsGnProtocolVersion;
-            temp.comHeader.embPType = GNCommonTypes.EmbeddedPacketType.singleHop;
-            temp.comHeader.hdType = GNCommonTypes.HeaderType.LSReply;
+            temp.comHeader.embPType = GNCommonTypes.EmbeddedPacketType.ANY;
+            temp.comHeader.hdType = GNCommonTypes.HeaderType.LS_REPLY;
             temp.comHeader.stationType = GNCommonTypes.MIB.itsGnStationtype;
             temp.comHeader.payloadlength = 0;
             temp.comHeader.trafficClass = GNCommonTypes.GNPacket.InitialTrafficClass;
@@ -412,7 +412,7 @@ namespace GeoNetworking {
                     GeoNetworkingUnitModel.fres.broadcasted = GeoNetworkingUnitModel.fres.broadcasted.Add(GeoNetworkingUnitModel.bcBuffer.get());
                 } while ((GeoNetworkingUnitModel.bcBuffer.isEmpty == false));
             }
-            if ((packet.comHeader.hdType == GNCommonTypes.HeaderType.Beacon)) {
+            if ((packet.comHeader.hdType == GNCommonTypes.HeaderType.BEACON)) {
                 Requirement.Capture("9.3.3/5");
                 return false;
             }
@@ -450,8 +450,8 @@ namespace GeoNetworking {
         private static GNCommonTypes.GNPacket CreateGeoUnicastPacket(string s, GNCommonTypes.GNAddress dest) {
             GNCommonTypes.GNPacket temp = new GNCommonTypes.GNPacket();
             temp.comHeader.version = GNCommonTypes.MIB.itsGnProtocolVersion;
-            temp.comHeader.embPType = GNCommonTypes.EmbeddedPacketType.anyUH;
-            temp.comHeader.hdType = GNCommonTypes.HeaderType.GeoUnicast;
+            temp.comHeader.embPType = GNCommonTypes.EmbeddedPacketType.ANY;
+            temp.comHeader.hdType = GNCommonTypes.HeaderType.GEOUNICAST;
             temp.comHeader.stationType = GNCommonTypes.MIB.itsGnStationtype;
             temp.comHeader.payloadlength = ((ushort)(s.Length));
             temp.comHeader.trafficClass = GNCommonTypes.GNPacket.InitialTrafficClass;
@@ -604,9 +604,9 @@ namespace GeoNetworking {
         
         private static GNCommonTypes.LLAddress DetermineLLAddress(GNCommonTypes.ShortPositionVector spv) {
             GNCommonTypes.LLAddress retval = GNCommonTypes.LLAddress.nullAddress;
-            if ((GNCommonTypes.MIB.itsGnGeoUnicastForwardingAlgorithm != GNCommonTypes.GUCForwardAlgorithm.Unspecified) 
+            if ((GNCommonTypes.MIB.itsGnGeoUnicastForwardingAlgorithm != GNCommonTypes.GUCForwardAlgorithm.UNSPECIFIED) 
                         && !(GNCommonTypes.MIB.itsGnGeoUnicastForwardingAlgorithm 
-                            == GNCommonTypes.GUCForwardAlgorithm.DAT)) {
+                            == GNCommonTypes.GUCForwardAlgorithm.GREEDY)) {
                 if ((GNCommonTypes.MIB.itsGnGeoUnicastForwardingAlgorithm != GNCommonTypes.GUCForwardAlgorithm.CBF)) {
                     Requirement.Capture("C.2-");
                 }

@@ -7,7 +7,7 @@ namespace RxProtocol
     class AFSessionData
     {
         public AFSessionStatus status = AFSessionStatus.Initiated;
-        public RxCommonTypes.SessionKind kind=RxCommonTypes.SessionKind.Empty;
+        public RxCommonTypes.SessionKind kind=RxCommonTypes.SessionKind.Default;
     }
 
     #region ModelProgram
@@ -47,31 +47,31 @@ namespace RxProtocol
 
             #region Check status
             Microsoft.Modeling.Condition.IsTrue(
-                cc.Kind == RxCommonTypes.CommandKind.AAA && (s.status == AFSessionStatus.Initiated || s.status==AFSessionStatus.ModificationStarted)
-                || cc.Kind == RxCommonTypes.CommandKind.RAR && s.status == AFSessionStatus.Normal
-                || cc.Kind == RxCommonTypes.CommandKind.ASR && s.status == AFSessionStatus.Normal
-                || cc.Kind == RxCommonTypes.CommandKind.STA && s.status == AFSessionStatus.TerminationStarted
+                cc.Kind == RxCommonTypes.CommandKind.AAAns && (s.status == AFSessionStatus.Initiated || s.status==AFSessionStatus.ModificationStarted)
+                || cc.Kind == RxCommonTypes.CommandKind.RAReq && s.status == AFSessionStatus.Normal
+                || cc.Kind == RxCommonTypes.CommandKind.ASReq && s.status == AFSessionStatus.Normal
+                || cc.Kind == RxCommonTypes.CommandKind.STAns && s.status == AFSessionStatus.TerminationStarted
             );
             #endregion
             #region Calculate reaction
             switch (cc.Kind)
             {
-                case RxCommonTypes.CommandKind.AAA: 
+                case RxCommonTypes.CommandKind.AAAns: 
                     Microsoft.Modeling.Requirement.Capture("AF 4.4.1/28;4.4.2/10");
                     s.status = AFSessionStatus.Normal; 
                     break;
-                case RxCommonTypes.CommandKind.RAR: 
+                case RxCommonTypes.CommandKind.RAReq: 
                     Microsoft.Modeling.Requirement.Capture("AF 4.4.3/6;4.4.6.2/3;4.4.6.3/3;4.4.6.6/7");
-                    rs = new RxCommonTypes.Command(RxCommonTypes.CommandKind.RAA);
+                    rs = new RxCommonTypes.Command(RxCommonTypes.CommandKind.RAAns);
                     rs.avps = rs.avps.Add(RxCommonTypes.AVP.getSessionIdAVP(sid));
                     break;
-                case RxCommonTypes.CommandKind.ASR: 
+                case RxCommonTypes.CommandKind.ASReq: 
                     Microsoft.Modeling.Requirement.Capture("AF 4.4.6.1/2;4.4.6.2/5");
                     s.status = AFSessionStatus.Aborted; 
-                    rs = new RxCommonTypes.Command(RxCommonTypes.CommandKind.ASA);
+                    rs = new RxCommonTypes.Command(RxCommonTypes.CommandKind.ASAns);
                     rs.avps = rs.avps.Add(RxCommonTypes.AVP.getSessionIdAVP(sid));
                     break;
-                case RxCommonTypes.CommandKind.STA: 
+                case RxCommonTypes.CommandKind.STAns: 
                     Microsoft.Modeling.Requirement.Capture("AF 4.4.4/4;4.4.5/5;4.4.5a/5");
                     sessions.Remove(sid); 
                     break;
@@ -107,81 +107,81 @@ namespace RxProtocol
 
             switch(e.Kind)
             {
-                case RxCommonTypes.AFEventKind.Initiate:
+                case RxCommonTypes.AFEventKind.InitSn:
                     Microsoft.Modeling.Condition.IsFalse(sessions.ContainsKey(sid));                                       
 
                     r = new AFSessionData();
                     sessions.Add(sid, r);
 
-                    rs = new RxCommonTypes.Command(RxCommonTypes.CommandKind.AAR);
+                    rs = new RxCommonTypes.Command(RxCommonTypes.CommandKind.AAReq);
                     rs.avps = rs.avps.Add(RxCommonTypes.AVP.getSessionIdAVP(sid));
 
                     switch (e.SKind)
                     {
-                        case RxCommonTypes.SessionKind.SessionReportOnly: 
+                        case RxCommonTypes.SessionKind.SDC: 
                             Microsoft.Modeling.Requirement.Capture("AF 4.4.1/10"); 
                             rs.avps=rs.avps.Add(RxCommonTypes.AVP.getSCDAVP());
-                            r.kind = RxCommonTypes.SessionKind.SessionReportOnly; 
+                            r.kind = RxCommonTypes.SessionKind.SDC; 
                             break;
-                        case RxCommonTypes.SessionKind.SessionReportOnlyImmediate: 
+                        case RxCommonTypes.SessionKind.SDCU: 
                             Microsoft.Modeling.Requirement.Capture("AF 4.4.1/12"); 
                             rs.avps=rs.avps.Add(RxCommonTypes.AVP.getSpecActionAVP(RxCommonTypes.SpecActionKinds.USAGE_REPORT)); 
                             rs.avps = rs.avps.Add(RxCommonTypes.AVP.getSCDUReqAVP());
-                            r.kind = RxCommonTypes.SessionKind.SessionReportOnlyImmediate; 
+                            r.kind = RxCommonTypes.SessionKind.SDCU; 
                             break;
-                        case RxCommonTypes.SessionKind.SPS: 
+                        case RxCommonTypes.SessionKind.SubSPS: 
                             Microsoft.Modeling.Requirement.Capture("AF 4.4.5/1-2"); 
                             rs.avps = rs.avps.Add(RxCommonTypes.AVP.getMCDforSPSAVP());
                             rs.avps = rs.avps.Add(RxCommonTypes.AVP.getSpecActionAVP(RxCommonTypes.SpecActionKinds.LOSS_OF_BEARER));
-                            r.kind = RxCommonTypes.SessionKind.SPS; 
+                            r.kind = RxCommonTypes.SessionKind.SubSPS; 
                             break;
-                        case RxCommonTypes.SessionKind.SFIP: 
+                        case RxCommonTypes.SessionKind.PrvSPS: 
                             Microsoft.Modeling.Requirement.Capture("AF 4.4.5a/2"); 
                             rs.avps = rs.avps.Add(RxCommonTypes.AVP.getMCDforSFIPAVP());
                             rs.avps = rs.avps.Add(RxCommonTypes.AVP.getSpecActionAVP(RxCommonTypes.SpecActionKinds.LOSS_OF_BEARER));
-                            r.kind = RxCommonTypes.SessionKind.SFIP; 
+                            r.kind = RxCommonTypes.SessionKind.PrvSPS; 
                             break;
                         default: Microsoft.Modeling.Requirement.Capture("AF 4.4.1/1"); break;
                     }
                     break;
-                case RxCommonTypes.AFEventKind.Modify:
+                case RxCommonTypes.AFEventKind.ModfSn:
                     Microsoft.Modeling.Condition.IsTrue(sessions.ContainsKey(sid));
                     
                     r = sessions[sid];
 
                     Microsoft.Modeling.Condition.IsTrue(r.status == AFSessionStatus.Normal);
-                    Microsoft.Modeling.Condition.IsFalse((r.kind == RxCommonTypes.SessionKind.Empty || r.kind == RxCommonTypes.SessionKind.SessionReportOnly || r.kind==RxCommonTypes.SessionKind.SessionReportOnlyImmediate) && (e.SKind == RxCommonTypes.SessionKind.SPS || e.SKind == RxCommonTypes.SessionKind.SFIP));
-                    Microsoft.Modeling.Condition.IsFalse((e.SKind == RxCommonTypes.SessionKind.Empty || e.SKind == RxCommonTypes.SessionKind.SessionReportOnly || e.SKind == RxCommonTypes.SessionKind.SessionReportOnlyImmediate || e.SKind == RxCommonTypes.SessionKind.SPS) && (r.kind == RxCommonTypes.SessionKind.SPS || r.kind == RxCommonTypes.SessionKind.SFIP));
+                    Microsoft.Modeling.Condition.IsFalse((r.kind == RxCommonTypes.SessionKind.Default || r.kind == RxCommonTypes.SessionKind.SDC || r.kind==RxCommonTypes.SessionKind.SDCU) && (e.SKind == RxCommonTypes.SessionKind.SubSPS || e.SKind == RxCommonTypes.SessionKind.PrvSPS));
+                    Microsoft.Modeling.Condition.IsFalse((e.SKind == RxCommonTypes.SessionKind.Default || e.SKind == RxCommonTypes.SessionKind.SDC || e.SKind == RxCommonTypes.SessionKind.SDCU || e.SKind == RxCommonTypes.SessionKind.SubSPS) && (r.kind == RxCommonTypes.SessionKind.SubSPS || r.kind == RxCommonTypes.SessionKind.PrvSPS));
 
                     r.status = AFSessionStatus.ModificationStarted;
 
 
-                    rs = new RxCommonTypes.Command(RxCommonTypes.CommandKind.AAR);
+                    rs = new RxCommonTypes.Command(RxCommonTypes.CommandKind.AAReq);
                     rs.avps = rs.avps.Add(RxCommonTypes.AVP.getSessionIdAVP(sid));
 
                     switch (e.SKind)
                     {                        
-                        case RxCommonTypes.SessionKind.SessionReportOnly: 
+                        case RxCommonTypes.SessionKind.SDC: 
                             Microsoft.Modeling.Requirement.Capture("AF 4.4.2/5"); 
                             rs.avps = rs.avps.Add(RxCommonTypes.AVP.getSCDAVP());
-                            r.kind = RxCommonTypes.SessionKind.SessionReportOnly; 
+                            r.kind = RxCommonTypes.SessionKind.SDC; 
                             break;
-                        case RxCommonTypes.SessionKind.SessionReportOnlyImmediate:
+                        case RxCommonTypes.SessionKind.SDCU:
                             Microsoft.Modeling.Requirement.Capture("AF 4.4.2/6"); 
                             rs.avps = rs.avps.Add(RxCommonTypes.AVP.getSpecActionAVP(RxCommonTypes.SpecActionKinds.USAGE_REPORT)); 
                             rs.avps = rs.avps.Add(RxCommonTypes.AVP.getSCDUReqAVP());
-                            r.kind = RxCommonTypes.SessionKind.SessionReportOnlyImmediate; 
+                            r.kind = RxCommonTypes.SessionKind.SDCU; 
                             break;
-                        case RxCommonTypes.SessionKind.SFIP: 
+                        case RxCommonTypes.SessionKind.PrvSPS: 
                             Microsoft.Modeling.Requirement.Capture("AF 4.4.5a/1-2m"); 
                             rs.avps = rs.avps.Add(RxCommonTypes.AVP.getMCDforSFIPAVP());
                             rs.avps = rs.avps.Add(RxCommonTypes.AVP.getSpecActionAVP(RxCommonTypes.SpecActionKinds.LOSS_OF_BEARER));
-                            r.kind = RxCommonTypes.SessionKind.SFIP; 
+                            r.kind = RxCommonTypes.SessionKind.PrvSPS; 
                             break;
                         default: Microsoft.Modeling.Requirement.Capture("AF 4.4.2/1"); break;
                     }                    
                     break;                
-                case RxCommonTypes.AFEventKind.Terminate:
+                case RxCommonTypes.AFEventKind.TermSn:
                     Microsoft.Modeling.Condition.IsTrue(sessions.ContainsKey(sid));
 
                     r = sessions[sid];
@@ -190,7 +190,7 @@ namespace RxProtocol
                     Microsoft.Modeling.Requirement.Capture("AF 4.4.4/1");
                     r.status = AFSessionStatus.TerminationStarted;
 
-                    rs = new RxCommonTypes.Command(RxCommonTypes.CommandKind.STR);
+                    rs = new RxCommonTypes.Command(RxCommonTypes.CommandKind.STReq);
                     rs.avps = rs.avps.Add(RxCommonTypes.AVP.getSessionIdAVP(sid));
                     break;
             }

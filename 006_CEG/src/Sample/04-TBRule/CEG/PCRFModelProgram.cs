@@ -7,7 +7,7 @@ namespace RxProtocol
     class PCRFSessionData
     {
         public PCRFSessionStatus status=PCRFSessionStatus.Normal;
-        public RxCommonTypes.SessionKind kind=RxCommonTypes.SessionKind.Empty;
+        public RxCommonTypes.SessionKind kind=RxCommonTypes.SessionKind.Default;
     }
 
     #region ModelProgram
@@ -59,54 +59,54 @@ namespace RxProtocol
 
                 #region Check status
                 Microsoft.Modeling.Condition.IsTrue(
-                    cc.Kind == RxCommonTypes.CommandKind.AAR && s.status == PCRFSessionStatus.Normal
-                    || cc.Kind == RxCommonTypes.CommandKind.ASA && s.status == PCRFSessionStatus.AbortionStarted
-                    || cc.Kind == RxCommonTypes.CommandKind.RAA && s.status == PCRFSessionStatus.ReAuthRequested
-                    || cc.Kind == RxCommonTypes.CommandKind.STR && (s.status == PCRFSessionStatus.Normal || s.status==PCRFSessionStatus.Aborted)
+                    cc.Kind == RxCommonTypes.CommandKind.AAReq && s.status == PCRFSessionStatus.Normal
+                    || cc.Kind == RxCommonTypes.CommandKind.ASAns && s.status == PCRFSessionStatus.AbortionStarted
+                    || cc.Kind == RxCommonTypes.CommandKind.RAAns && s.status == PCRFSessionStatus.ReAuthRequested
+                    || cc.Kind == RxCommonTypes.CommandKind.STReq && (s.status == PCRFSessionStatus.Normal || s.status==PCRFSessionStatus.Aborted)
                 );
                 #endregion
                 #region Calculate reaction
                 switch (cc.Kind)
                 {
-                    case RxCommonTypes.CommandKind.AAR:
+                    case RxCommonTypes.CommandKind.AAReq:
                         #region
                         RxCommonTypes.SessionKind kind = RxCommonTypes.Command.ProcessAAR(cc);
                         #region Check SCD
                         Microsoft.Modeling.Condition.IsFalse(
-                            kind == RxCommonTypes.SessionKind.SPS || kind == RxCommonTypes.SessionKind.STR || kind == RxCommonTypes.SessionKind.Reject
+                            kind == RxCommonTypes.SessionKind.SubSPS || kind == RxCommonTypes.SessionKind.IPCTChg || kind == RxCommonTypes.SessionKind.IPFlMan
                         );
                         Microsoft.Modeling.Condition.IsFalse(
-                            (s.kind == RxCommonTypes.SessionKind.Empty || s.kind == RxCommonTypes.SessionKind.SessionReportOnly || s.kind == RxCommonTypes.SessionKind.SessionReportOnlyImmediate)
-                            && kind == RxCommonTypes.SessionKind.SFIP
+                            (s.kind == RxCommonTypes.SessionKind.Default || s.kind == RxCommonTypes.SessionKind.SDC || s.kind == RxCommonTypes.SessionKind.SDCU)
+                            && kind == RxCommonTypes.SessionKind.PrvSPS
                         );
                         #endregion
                         #region Check MCD
                         Microsoft.Modeling.Condition.IsFalse(
-                            (kind == RxCommonTypes.SessionKind.Empty || kind == RxCommonTypes.SessionKind.SessionReportOnly || kind == RxCommonTypes.SessionKind.SessionReportOnlyImmediate)
-                            && (s.kind == RxCommonTypes.SessionKind.SPS || s.kind == RxCommonTypes.SessionKind.SFIP)
+                            (kind == RxCommonTypes.SessionKind.Default || kind == RxCommonTypes.SessionKind.SDC || kind == RxCommonTypes.SessionKind.SDCU)
+                            && (s.kind == RxCommonTypes.SessionKind.SubSPS || s.kind == RxCommonTypes.SessionKind.PrvSPS)
                         );
                         #endregion
                         switch (kind)
                         {
-                            case RxCommonTypes.SessionKind.Empty: Microsoft.Modeling.Requirement.Capture("PCRF 4.4.2/1"); s.kind = RxCommonTypes.SessionKind.Empty; break;
-                            case RxCommonTypes.SessionKind.SessionReportOnly: Microsoft.Modeling.Requirement.Capture("PCRF 4.4.2/5"); s.kind = RxCommonTypes.SessionKind.SessionReportOnly; break;
-                            case RxCommonTypes.SessionKind.SessionReportOnlyImmediate: Microsoft.Modeling.Requirement.Capture("PCRF 4.4.2/6"); s.kind = RxCommonTypes.SessionKind.SessionReportOnlyImmediate; break;
-                            case RxCommonTypes.SessionKind.SFIP: Microsoft.Modeling.Requirement.Capture("PCRF 4.4.5a/1m"); s.kind = RxCommonTypes.SessionKind.SFIP; break;
+                            case RxCommonTypes.SessionKind.Default: Microsoft.Modeling.Requirement.Capture("PCRF 4.4.2/1"); s.kind = RxCommonTypes.SessionKind.Default; break;
+                            case RxCommonTypes.SessionKind.SDC: Microsoft.Modeling.Requirement.Capture("PCRF 4.4.2/5"); s.kind = RxCommonTypes.SessionKind.SDC; break;
+                            case RxCommonTypes.SessionKind.SDCU: Microsoft.Modeling.Requirement.Capture("PCRF 4.4.2/6"); s.kind = RxCommonTypes.SessionKind.SDCU; break;
+                            case RxCommonTypes.SessionKind.PrvSPS: Microsoft.Modeling.Requirement.Capture("PCRF 4.4.5a/1m"); s.kind = RxCommonTypes.SessionKind.PrvSPS; break;
                         }
                         #endregion
 
                         #region *************************************** Generate answer
-                        rs = new RxCommonTypes.Command(RxCommonTypes.CommandKind.AAA);
+                        rs = new RxCommonTypes.Command(RxCommonTypes.CommandKind.AAAns);
                         rs.avps = rs.avps.Add(RxCommonTypes.AVP.getSessionIdAVP(sid));
                         #endregion                        
                         break;
                         
-                    case RxCommonTypes.CommandKind.STR:
+                    case RxCommonTypes.CommandKind.STReq:
                         #region
                         Microsoft.Modeling.Requirement.Capture("PCRF 4.4.4/1");
-                        rs = new RxCommonTypes.Command(RxCommonTypes.CommandKind.STA);
+                        rs = new RxCommonTypes.Command(RxCommonTypes.CommandKind.STAns);
                         rs.avps = rs.avps.Add(RxCommonTypes.AVP.getSessionIdAVP(sid));
-                        if (s.kind==RxCommonTypes.SessionKind.SessionReportOnlyImmediate)
+                        if (s.kind==RxCommonTypes.SessionKind.SDCU)
                         {
                             Microsoft.Modeling.Requirement.Capture("PCRF 4.4.6.6/5-6t");
                             rs.avps = rs.avps.Add(RxCommonTypes.AVP.getSCDURepAVP());
@@ -115,50 +115,50 @@ namespace RxProtocol
                         sessions.Remove(sid);
                         #endregion
                         break;
-                    case RxCommonTypes.CommandKind.ASA:
+                    case RxCommonTypes.CommandKind.ASAns:
                         #region
                         Microsoft.Modeling.Requirement.Capture("PCRF 4.4.6.1/2;4.4.6.2/5");
                         s.status = PCRFSessionStatus.Aborted;
                         #endregion
                         break;
-                    case RxCommonTypes.CommandKind.RAA:
+                    case RxCommonTypes.CommandKind.RAAns:
                         #region
                         Microsoft.Modeling.Requirement.Capture("PCRF 4.4.3/6;4.4.6.2/3;4.4.6.3/3;4.4.6.4;4.4.6.5;4.4.6.6/7");
                         s.status = PCRFSessionStatus.Normal; //status closing RAA/RAR
                         #endregion
                         break;
-                    case RxCommonTypes.CommandKind.AAA:
+                    case RxCommonTypes.CommandKind.AAAns:
                         break;
-                    case RxCommonTypes.CommandKind.RAR:
+                    case RxCommonTypes.CommandKind.RAReq:
                         break;                    
                 }
                 #endregion
             }
             else
             {
-                Microsoft.Modeling.Condition.IsTrue(cc.Kind == RxCommonTypes.CommandKind.AAR);
+                Microsoft.Modeling.Condition.IsTrue(cc.Kind == RxCommonTypes.CommandKind.AAReq);
                 PCRFSessionData s = new PCRFSessionData();
                 sessions.Add(sid, s);
 
                 #region Calculate reaction
                 switch (RxCommonTypes.Command.ProcessAAR(cc))
                 {
-                    case RxCommonTypes.SessionKind.Empty: Microsoft.Modeling.Requirement.Capture("PCRF 4.4.1/1"); s.kind = RxCommonTypes.SessionKind.Empty; break;
+                    case RxCommonTypes.SessionKind.Default: Microsoft.Modeling.Requirement.Capture("PCRF 4.4.1/1"); s.kind = RxCommonTypes.SessionKind.Default; break;
                     
-                    case RxCommonTypes.SessionKind.STR: Microsoft.Modeling.Requirement.Capture("PCRF 4.4.1/26"); s.kind = RxCommonTypes.SessionKind.STR; break;
+                    case RxCommonTypes.SessionKind.IPCTChg: Microsoft.Modeling.Requirement.Capture("PCRF 4.4.1/26"); s.kind = RxCommonTypes.SessionKind.IPCTChg; break;
                     
-                    case RxCommonTypes.SessionKind.SessionReportOnlyImmediate: Microsoft.Modeling.Requirement.Capture("PCRF 4.4.1/12"); s.kind = RxCommonTypes.SessionKind.SessionReportOnlyImmediate; break;
+                    case RxCommonTypes.SessionKind.SDCU: Microsoft.Modeling.Requirement.Capture("PCRF 4.4.1/12"); s.kind = RxCommonTypes.SessionKind.SDCU; break;
 
-                    case RxCommonTypes.SessionKind.SessionReportOnly: Microsoft.Modeling.Requirement.Capture("PCRF 4.4.1/10"); s.kind = RxCommonTypes.SessionKind.SessionReportOnly; break;
-                    case RxCommonTypes.SessionKind.SFIP: Microsoft.Modeling.Requirement.Capture("PCRF 4.4.5a/1i"); s.kind = RxCommonTypes.SessionKind.SFIP; break;
+                    case RxCommonTypes.SessionKind.SDC: Microsoft.Modeling.Requirement.Capture("PCRF 4.4.1/10"); s.kind = RxCommonTypes.SessionKind.SDC; break;
+                    case RxCommonTypes.SessionKind.PrvSPS: Microsoft.Modeling.Requirement.Capture("PCRF 4.4.5a/1i"); s.kind = RxCommonTypes.SessionKind.PrvSPS; break;
 
-                    case RxCommonTypes.SessionKind.SPS: Microsoft.Modeling.Requirement.Capture("PCRF 4.4.5/1-2"); s.kind = RxCommonTypes.SessionKind.SPS; break;
-                    case RxCommonTypes.SessionKind.Reject: Microsoft.Modeling.Requirement.Capture("PCRF 4.4.3/1-3"); s.kind = RxCommonTypes.SessionKind.Reject; break;
+                    case RxCommonTypes.SessionKind.SubSPS: Microsoft.Modeling.Requirement.Capture("PCRF 4.4.5/1-2"); s.kind = RxCommonTypes.SessionKind.SubSPS; break;
+                    case RxCommonTypes.SessionKind.IPFlMan: Microsoft.Modeling.Requirement.Capture("PCRF 4.4.3/1-3"); s.kind = RxCommonTypes.SessionKind.IPFlMan; break;
                 }
                 #endregion
 
                 #region Generate answer
-                rs = new RxCommonTypes.Command(RxCommonTypes.CommandKind.AAA);
+                rs = new RxCommonTypes.Command(RxCommonTypes.CommandKind.AAAns);
                 rs.avps = rs.avps.Add(RxCommonTypes.AVP.getSessionIdAVP(sid));
                 rs.avps = rs.avps.Add(RxCommonTypes.AVP.getSuccessResultAVP());
                 #endregion
@@ -180,51 +180,51 @@ namespace RxProtocol
 
             switch(e.Kind)
             {
-                case RxCommonTypes.PCRFEventKind.SessionReportPermitted:  
+                case RxCommonTypes.PCRFEventKind.IPCANSTermn:  
                     Microsoft.Modeling.Requirement.Capture("PCRF 4.4.6.1/1"); s.status = PCRFSessionStatus.AbortionStarted;
-                    rs = new RxCommonTypes.Command(RxCommonTypes.CommandKind.ASR);
+                    rs = new RxCommonTypes.Command(RxCommonTypes.CommandKind.ASReq);
                     rs.avps = rs.avps.Add(RxCommonTypes.AVP.getSessionIdAVP(sid));
                     break;                
                 #region Mod - refactored
-                case RxCommonTypes.PCRFEventKind.IPCANSessionTermination:
-                    Microsoft.Modeling.Condition.IsTrue(s.kind==RxCommonTypes.SessionKind.STR);
+                case RxCommonTypes.PCRFEventKind.IPCANTpChNotifn:
+                    Microsoft.Modeling.Condition.IsTrue(s.kind==RxCommonTypes.SessionKind.IPCTChg);
                     Microsoft.Modeling.Requirement.Capture("PCRF 4.4.6.4");
                     s.status = PCRFSessionStatus.ReAuthRequested;
-                    rs = new RxCommonTypes.Command(RxCommonTypes.CommandKind.RAR);
+                    rs = new RxCommonTypes.Command(RxCommonTypes.CommandKind.RAReq);
                     rs.avps = rs.avps.Add(RxCommonTypes.AVP.getSessionIdAVP(sid));
                     rs.avps = rs.avps.Add(RxCommonTypes.AVP.getSpecActionAVP(RxCommonTypes.SpecActionKinds.IPCAN_CHANGE));
                     break;
-                case RxCommonTypes.PCRFEventKind.FailedResourceAllocation:
-                    Microsoft.Modeling.Condition.IsTrue(s.kind==RxCommonTypes.SessionKind.Reject);
+                case RxCommonTypes.PCRFEventKind.RulModFailure:
+                    Microsoft.Modeling.Condition.IsTrue(s.kind==RxCommonTypes.SessionKind.IPFlMan);
                     Microsoft.Modeling.Requirement.Capture("PCRF 4.4.3/6");
                     s.status = PCRFSessionStatus.ReAuthRequested;
-                    rs = new RxCommonTypes.Command(RxCommonTypes.CommandKind.RAR);
+                    rs = new RxCommonTypes.Command(RxCommonTypes.CommandKind.RAReq);
                     rs.avps = rs.avps.Add(RxCommonTypes.AVP.getSessionIdAVP(sid));
                     rs.avps = rs.avps.Add(RxCommonTypes.AVP.getSpecActionAVP(RxCommonTypes.SpecActionKinds.FAILED_RES_ALLOC));                    
                     break;                
-                case RxCommonTypes.PCRFEventKind.ResourcesReleased:
-                    Microsoft.Modeling.Condition.IsTrue(s.kind==RxCommonTypes.SessionKind.SPS || s.kind==RxCommonTypes.SessionKind.SFIP);
+                case RxCommonTypes.PCRFEventKind.SgPathStNotifn:
+                    Microsoft.Modeling.Condition.IsTrue(s.kind==RxCommonTypes.SessionKind.SubSPS || s.kind==RxCommonTypes.SessionKind.PrvSPS);
                     Microsoft.Modeling.Requirement.Capture("PCRF 4.4.6.3/1");
                     s.status = PCRFSessionStatus.ReAuthRequested;
-                    rs = new RxCommonTypes.Command(RxCommonTypes.CommandKind.RAR);
+                    rs = new RxCommonTypes.Command(RxCommonTypes.CommandKind.RAReq);
                     rs.avps = rs.avps.Add(RxCommonTypes.AVP.getSessionIdAVP(sid));
                     rs.avps = rs.avps.Add(RxCommonTypes.AVP.getSpecActionAVP(RxCommonTypes.SpecActionKinds.LOSS_OF_BEARER));
                     break;                
                 #endregion
                 #region Mod TS 29.229 v10.5.0 referenced in TS 29.214 v 11.5.0
-                case RxCommonTypes.PCRFEventKind.ResourceAllocationLost: 
+                case RxCommonTypes.PCRFEventKind.SvDFDesactn: 
                     Microsoft.Modeling.Requirement.Capture("PCRF 4.4.6.2/1-2");
                     s.status = PCRFSessionStatus.ReAuthRequested;
-                    rs = new RxCommonTypes.Command(RxCommonTypes.CommandKind.RAR);
+                    rs = new RxCommonTypes.Command(RxCommonTypes.CommandKind.RAReq);
                     rs.avps = rs.avps.Add(RxCommonTypes.AVP.getSessionIdAVP(sid));
                     rs.avps = rs.avps.Add(RxCommonTypes.AVP.getSpecActionAVP(RxCommonTypes.SpecActionKinds.LOSS_OF_BEARER));
                     rs.avps = rs.avps.Add(RxCommonTypes.AVP.getFlowsAVP());
                     break;
-                case RxCommonTypes.PCRFEventKind.USAGE_REPORT:
-                    Microsoft.Modeling.Condition.IsTrue(s.kind==RxCommonTypes.SessionKind.SessionReportOnlyImmediate);
+                case RxCommonTypes.PCRFEventKind.UsageReporting:
+                    Microsoft.Modeling.Condition.IsTrue(s.kind==RxCommonTypes.SessionKind.SDCU);
                     Microsoft.Modeling.Requirement.Capture("PCRF 4.4.6.6/5-6n");
                     s.status = PCRFSessionStatus.ReAuthRequested;
-                    rs = new RxCommonTypes.Command(RxCommonTypes.CommandKind.RAR);
+                    rs = new RxCommonTypes.Command(RxCommonTypes.CommandKind.RAReq);
                     rs.avps = rs.avps.Add(RxCommonTypes.AVP.getSessionIdAVP(sid));
                     rs.avps = rs.avps.Add(RxCommonTypes.AVP.getSpecActionAVP(RxCommonTypes.SpecActionKinds.USAGE_REPORT));
                     rs.avps = rs.avps.Add(RxCommonTypes.AVP.getSCDURepAVP());

@@ -1,0 +1,52 @@
+using System;
+using System.IO;
+using Microsoft.VisualStudio.TestTools.UnitTesting;
+
+namespace GeoNetworking.ThreadTestSuite
+{
+    /// <summary>
+    /// Each program from its Main, with what it prints captured.
+    /// </summary>
+    [TestClass()]
+    public class RunnerTests
+    {
+        private static string[] Run(Action main)
+        {
+            TextWriter original = Console.Out;
+            StringWriter output = new StringWriter();
+            Console.SetOut(output);
+            try
+            {
+                main();
+            }
+            finally
+            {
+                Console.SetOut(original);
+            }
+            return output.ToString().Split(Environment.NewLine, StringSplitOptions.RemoveEmptyEntries);
+        }
+
+        [TestMethod()]
+        public void GeoNetworkingRunnerPrintsTheLSReplyStep()
+        {
+            typeof(GeoNetworkingUnitModel).TypeInitializer.Invoke(null, null);
+            CollectionAssert.AreEqual(new[] { "LSReplyReceived(LS_REPLY-02-02-03)/0:[]0:[]" }, Run(GeoNetworking.Runner.Main));
+        }
+
+        [TestMethod()]
+        public void RxRunnerPrintsThePCRFExchange()
+        {
+            typeof(RxProtocol.PCRFModelProgram).TypeInitializer.Invoke(null, null);
+            CollectionAssert.AreEqual(new[] {
+                "Before GetRxMessageRule(AAReq:a:IPFlMan) / AAAns:a",
+                "Before ReactOnEventRule(RulModFailure) / RAReq:a",
+                "Before GetRxMessageRule(RAAns:a) / Null:0",
+                "Before ReactOnEventRule(RulModFailure) / RAReq:a",
+                "Before GetRxMessageRule(RAAns:a) / Null:0",
+                "Before ReactOnEventRule(IPCANSTermn) / ASReq:a",
+                "Before GetRxMessageRule(ASAns:a) / Null:0",
+                "Before GetRxMessageRule(STReq:a) / STAns:a",
+            }, Run(RxProtocol.Runner.Main));
+        }
+    }
+}
