@@ -29,14 +29,14 @@ namespace GeoNetworking.ThreadTestSuite
         [TestMethod()]
         public void GeoNetworkingRunnerPrintsTheLSReplyStep()
         {
-            typeof(GeoNetworkingUnitModel).TypeInitializer.Invoke(null, null);
+            ModelState.Reset(typeof(GeoNetworkingUnitModel));
             CollectionAssert.AreEqual(new[] { "LSReplyReceived(LS_REPLY-02-02-03)/0:[]0:[]" }, Run(GeoNetworking.Runner.Main));
         }
 
         [TestMethod()]
         public void RxRunnerPrintsThePCRFExchange()
         {
-            typeof(RxProtocol.PCRFModelProgram).TypeInitializer.Invoke(null, null);
+            ModelState.Reset(typeof(RxProtocol.PCRFModelProgram));
             CollectionAssert.AreEqual(new[] {
                 "Before GetRxMessageRule(AAReq:a:IPFlMan) / AAAns:a",
                 "Before ReactOnEventRule(RulModFailure) / RAReq:a",
