@@ -34,9 +34,10 @@ namespace GeoNetworking.ThreadTestSuite
         }
 
         [TestMethod()]
-        public void RxRunnerPrintsThePCRFExchange()
+        public void RxRunnerPrintsThePCRFAndTheAFExchanges()
         {
             ModelState.Reset(typeof(RxProtocol.PCRFModelProgram));
+            ModelState.Reset(typeof(RxProtocol.AFModelProgram));
             CollectionAssert.AreEqual(new[] {
                 "Before GetRxMessageRule(AAReq:a:IPFlMan) / AAAns:a",
                 "Before ReactOnEventRule(RulModFailure) / RAReq:a",
@@ -46,7 +47,24 @@ namespace GeoNetworking.ThreadTestSuite
                 "Before ReactOnEventRule(IPCANSTermn) / ASReq:a",
                 "Before GetRxMessageRule(ASAns:a) / Null:0",
                 "Before GetRxMessageRule(STReq:a) / STAns:a",
+                "Before ReactOnEventRule(InitSn:Default) / AAReq:a:Default",
+                "Before GetRxMessageRule(AAAns:a) / Null:0",
+                "Before ReactOnEventRule(TermSn:Default) / STReq:a",
+                "Before GetRxMessageRule(STAns:a) / Null:0",
             }, Run(RxProtocol.Runner.Main));
+        }
+
+        [TestMethod()]
+        public void ATMRunnerPrintsAWithdrawal()
+        {
+            ModelState.Reset(typeof(ATMExample.ATMModelProgram));
+            ModelState.Reset(typeof(ATMExample.Card));
+            CollectionAssert.AreEqual(new[] {
+                "Before InsertCardRule(1)",
+                "Before CheckPinRule(3456)",
+                "Before RequestAmountRule(10) / 10",
+                "Before GetMessageRule() / \"\"",
+            }, Run(ATMExample.Runner.Main));
         }
     }
 }

@@ -17,7 +17,7 @@ namespace RxProtocol
         static IDictionary<string, AFSessionData> sessions = new Dictionary<string, AFSessionData>();
 
         [Microsoft.Modeling.Rule(Action = "GetRxMessage(c)/result")]
-        private static RxCommonTypes.Command GetRxMessageRule( RxCommonTypes.CmdStub c)
+        public static RxCommonTypes.Command GetRxMessageRule( RxCommonTypes.CmdStub c)
         {
             RxCommonTypes.Command cc=RxCommonTypes.CommandPool.cmd01;
             switch (c.n)
@@ -83,7 +83,7 @@ namespace RxProtocol
 
 
         [Microsoft.Modeling.Rule(Action = "ReactOnEvent(sid, s)/result")]
-        private static RxCommonTypes.Command ReactOnEventRule(string sid, RxCommonTypes.AFEStub s )
+        public static RxCommonTypes.Command ReactOnEventRule(string sid, RxCommonTypes.AFEStub s )
         {
             RxCommonTypes.AFEvent e ;
             switch (s.n)

@@ -77,6 +77,26 @@ namespace RxProtocol
 
             RxCommonTypes.Command rs8 = PCRFModelProgram.GetRxMessageRule(RxCommonTypes.CmdStub.c16);
             Console.Out.WriteLine(" / " + rs8);
+
+            Console.Out.Write("Before ReactOnEventRule(" + RxCommonTypes.AFEStub.e01 + ")");
+
+            RxCommonTypes.Command rs9 = AFModelProgram.ReactOnEventRule(RxCommonTypes.SessionIdPool.sid1, RxCommonTypes.AFEStub.e01);
+            Console.Out.WriteLine(" / " + rs9);
+
+            Console.Out.Write("Before GetRxMessageRule(" + RxCommonTypes.CmdStub.c01 + ")");
+
+            RxCommonTypes.Command rs10 = AFModelProgram.GetRxMessageRule(RxCommonTypes.CmdStub.c01);
+            Console.Out.WriteLine(" / " + rs10);
+
+            Console.Out.Write("Before ReactOnEventRule(" + RxCommonTypes.AFEStub.e10 + ")");
+
+            RxCommonTypes.Command rs11 = AFModelProgram.ReactOnEventRule(RxCommonTypes.SessionIdPool.sid1, RxCommonTypes.AFEStub.e10);
+            Console.Out.WriteLine(" / " + rs11);
+
+            Console.Out.Write("Before GetRxMessageRule(" + RxCommonTypes.CmdStub.c04 + ")");
+
+            RxCommonTypes.Command rs12 = AFModelProgram.GetRxMessageRule(RxCommonTypes.CmdStub.c04);
+            Console.Out.WriteLine(" / " + rs12);
         }
     }
 }
