@@ -44,7 +44,7 @@ namespace GNCommonTypes
         }
         public override string ToString()
         {
-            return this.hAddr.ToString("X") + this.lAddr.ToString("X");
+            return this.hAddr.ToString("X4") + this.lAddr.ToString("X8");
         }
     }
 
@@ -431,8 +431,8 @@ namespace GNCommonTypes
             get
             {
                 return (byte)((MIB.itsGnTrafficClassRelevance << 4)
-                    | (MIB.itsGnTrafficClassReliability << 2)
-                    | (MIB.itsGnTrafficClassLatency));
+                    | ((MIB.itsGnTrafficClassReliability & 0x03) << 2)
+                    | (MIB.itsGnTrafficClassLatency & 0x03));
             }
         }
 

@@ -45,6 +45,22 @@ namespace GeoNetworking.ThreadTestSuite
         }
 
         [TestMethod()]
+        public void TrafficClassKeepsEachFieldInItsOwnBits()
+        {
+            byte relevance = MIB.itsGnTrafficClassRelevance;
+            try
+            {
+                MIB.itsGnTrafficClassRelevance = 1;
+
+                Assert.AreEqual(0x1A, GNPacket.InitialTrafficClass, "relevance 1, reliability and latency 10 in two bits each");
+            }
+            finally
+            {
+                MIB.itsGnTrafficClassRelevance = relevance;
+            }
+        }
+
+        [TestMethod()]
         public void PacketsAreEqualByTheirFields()
         {
             GNPacket copy = new GNPacket(GNPacketPool.lsReq1);

@@ -24,7 +24,7 @@ namespace GeoNetworking.ThreadTestSuite
 
             GNPacket packet = GeoNetworkingUnitModel.GeoUnicast("A", GNAddressPool.a3);
 
-            Assert.AreEqual("GEOUNICAST-01-01<A>", packet.ToString());
+            Assert.AreEqual("GEOUNICAST-000000000001-000000000001<A>", packet.ToString());
             Assert.AreEqual(GNAddressPool.a3, packet.destLPV.gnAddr);
         }
 
@@ -32,7 +32,7 @@ namespace GeoNetworking.ThreadTestSuite
         public void GeoUnicastToAnUnknownDestinationStartsALocationService()
         {
             Assert.IsTrue(GeoNetworkingUnitModel.GeoUnicast("A", GNAddressPool.a2).isNull(), "no neighbour: the request waits");
-            Assert.AreEqual("0:[]2:[LS_REQUEST-01-01-02,LS_REQUEST-03-01-04]", GeoNetworkingUnitModel.LSRequestReceived(1).ToString(),
+            Assert.AreEqual("0:[]2:[LS_REQUEST-000000000001-000000000001-000000000002,LS_REQUEST-000000000003-000000000001-000000000004]", GeoNetworkingUnitModel.LSRequestReceived(1).ToString(),
                 "the waiting request goes out once a neighbour is heard");
 
             GNPacket request = GeoNetworkingUnitModel.GeoUnicast("B", GNAddressPool.a4);
@@ -48,6 +48,16 @@ namespace GeoNetworking.ThreadTestSuite
 
             Assert.IsTrue(GeoNetworkingUnitModel.GeoUnicast("B", GNAddressPool.a2).isNull());
             GeoNetworkingUnitModel.LSBufferedPacketExpires(1, GNAddressPool.a2);
+        }
+
+        [TestMethod()]
+        public void HearingADestinationWithAPendingSearchSendsItsPayloadAndEndsTheSearch()
+        {
+            GeoNetworkingUnitModel.GeoUnicast("A", GNAddressPool.a2);
+
+            Assert.AreEqual("[GEOUNICAST-000000000001-000000000001<A>-000000000002]", GeoNetworkingUnitModel.LSRequestReceived(3).sent.ToString());
+
+            Assert.ThrowsExactly<InvalidOperationException>(() => GeoNetworkingUnitModel.LSTimer(GNAddressPool.a2));
         }
 
         [TestMethod()]
@@ -93,7 +103,7 @@ namespace GeoNetworking.ThreadTestSuite
 
             GeoNetworkingUnitModel.LSBufferedPacketExpires(1, GNAddressPool.a2);
 
-            Assert.AreEqual("[GEOUNICAST-01-01<A>-02,GEOUNICAST-01-01<C>-02]", GeoNetworkingUnitModel.LSReplyReceived(2).sent.ToString());
+            Assert.AreEqual("[GEOUNICAST-000000000001-000000000001<A>-000000000002,GEOUNICAST-000000000001-000000000001<C>-000000000002]", GeoNetworkingUnitModel.LSReplyReceived(2).sent.ToString());
         }
 
         [TestMethod()]
@@ -109,7 +119,10 @@ namespace GeoNetworking.ThreadTestSuite
         [TestMethod()]
         public void LSRequestForTheLocalAddressIsAnsweredToItsSource()
         {
-            Assert.AreEqual("1:[LS_REPLY-01-01-02-02]0:[]", GeoNetworkingUnitModel.LSRequestReceived(2).ToString());
+            Assert.AreEqual("1:[LS_REPLY-000000000001-000000000001-000000000002-000000000002]0:[]", GeoNetworkingUnitModel.LSRequestReceived(2).ToString());
+
+            Assert.AreEqual("GEOUNICAST-000000000001-000000000001<A>", GeoNetworkingUnitModel.GeoUnicast("A", GNAddressPool.a2).ToString(),
+                "the source it was relayed from is learnt");
         }
 
         [TestMethod()]
@@ -117,7 +130,7 @@ namespace GeoNetworking.ThreadTestSuite
         {
             FullResult forwarded = GeoNetworkingUnitModel.LSRequestReceived(1);
 
-            Assert.AreEqual("0:[]1:[LS_REQUEST-03-01-04]", forwarded.ToString());
+            Assert.AreEqual("0:[]1:[LS_REQUEST-000000000003-000000000001-000000000004]", forwarded.ToString());
             Assert.AreEqual(GNPacketPool.lsReq1.comHeader.hopLimit - 1, forwarded.broadcasted[0].comHeader.hopLimit);
             Assert.AreEqual("0:[]0:[]", GeoNetworkingUnitModel.LSRequestReceived(4).ToString(), "its last hop is used up");
         }
@@ -135,10 +148,10 @@ namespace GeoNetworking.ThreadTestSuite
         {
             GeoNetworkingUnitModel.GeoUnicast("A", GNAddressPool.a2);
 
-            Assert.AreEqual("1:[GEOUNICAST-01-01<A>-02]1:[LS_REQUEST-01-01-02]", GeoNetworkingUnitModel.LSReplyReceived(2).ToString());
+            Assert.AreEqual("1:[GEOUNICAST-000000000001-000000000001<A>-000000000002]1:[LS_REQUEST-000000000001-000000000001-000000000002]", GeoNetworkingUnitModel.LSReplyReceived(2).ToString());
 
             Assert.ThrowsExactly<InvalidOperationException>(() => GeoNetworkingUnitModel.LSTimer(GNAddressPool.a2));
-            Assert.AreEqual("GEOUNICAST-01-01<B>", GeoNetworkingUnitModel.GeoUnicast("B", GNAddressPool.a2).ToString());
+            Assert.AreEqual("GEOUNICAST-000000000001-000000000001<B>", GeoNetworkingUnitModel.GeoUnicast("B", GNAddressPool.a2).ToString());
         }
 
         [TestMethod()]
@@ -146,7 +159,7 @@ namespace GeoNetworking.ThreadTestSuite
         {
             Assert.AreEqual("0:[]0:[]", GeoNetworkingUnitModel.LSReplyReceived(3).ToString());
 
-            Assert.AreEqual("1:[LS_REPLY-02-01-03-03]1:[LS_REQUEST-03-01-04]", GeoNetworkingUnitModel.LSRequestReceived(1).ToString(),
+            Assert.AreEqual("1:[LS_REPLY-000000000002-000000000001-000000000003-000000000003]1:[LS_REQUEST-000000000003-000000000001-000000000004]", GeoNetworkingUnitModel.LSRequestReceived(1).ToString(),
                 "the buffered reply goes out once its destination is heard");
         }
 
@@ -160,7 +173,7 @@ namespace GeoNetworking.ThreadTestSuite
                 // this one is moved next to a2, heard at mpd3.
                 GNPacketPool.lsRep1.destLPV.posData = PositionDataPool.mpd2;
 
-                Assert.AreEqual("1:[LS_REPLY-03-01-04-02]0:[]", GeoNetworkingUnitModel.LSReplyReceived(1).ToString());
+                Assert.AreEqual("1:[LS_REPLY-000000000003-000000000001-000000000004-000000000002]0:[]", GeoNetworkingUnitModel.LSReplyReceived(1).ToString());
             }
             finally
             {
@@ -173,7 +186,7 @@ namespace GeoNetworking.ThreadTestSuite
         {
             Assert.AreEqual("0:[]0:[]", GeoNetworkingUnitModel.LSReplyReceived(5).ToString());
 
-            Assert.AreEqual("GEOUNICAST-01-01<A>", GeoNetworkingUnitModel.GeoUnicast("A", GNAddressPool.a3).ToString());
+            Assert.AreEqual("GEOUNICAST-000000000001-000000000001<A>", GeoNetworkingUnitModel.GeoUnicast("A", GNAddressPool.a3).ToString());
         }
     }
 }

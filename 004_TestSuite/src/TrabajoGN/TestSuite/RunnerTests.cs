@@ -30,7 +30,7 @@ namespace GeoNetworking.ThreadTestSuite
         public void GeoNetworkingRunnerPrintsTheLSReplyStep()
         {
             ModelState.Reset(typeof(GeoNetworkingUnitModel));
-            CollectionAssert.AreEqual(new[] { "LSReplyReceived(LS_REPLY-02-02-03)/0:[]0:[]" }, Run(GeoNetworking.Runner.Main));
+            CollectionAssert.AreEqual(new[] { "LSReplyReceived(LS_REPLY-000000000002-000000000002-000000000003)/0:[]0:[]" }, Run(GeoNetworking.Runner.Main));
         }
 
         [TestMethod()]

@@ -398,6 +398,8 @@ namespace GeoNetworking {
                     GeoNetworkingUnitModel.fres.sent = GeoNetworkingUnitModel.fres.sent.Add(new GNCommonTypes.SentPacket(CreateGeoUnicastPacket(GeoNetworkingUnitModel.lsBuffer[addr].pop(), addr), addr.MID));
                 } while ((GeoNetworkingUnitModel.lsBuffer[addr].isEmpty == false));
                 GeoNetworkingUnitModel.locationTable[addr].isLSPending = false;
+                GeoNetworkingUnitModel.lsTimers.Remove(addr);
+                GeoNetworkingUnitModel.lsRetCounters.Remove(addr);
             }
             if ((GeoNetworkingUnitModel.ucBuffer.ContainsKey(addr) 
                         && (GeoNetworkingUnitModel.ucBuffer[addr].isEmpty == false))) {
@@ -442,6 +444,7 @@ namespace GeoNetworking {
             else {
                 Requirement.Capture("A+");
                 GeoNetworkingUnitModel.locationTable[addr] = InitLocTableRecord(addr);
+                GeoNetworkingUnitModel.locationTable[addr].isLSPending = false;
                 GeoNetworkingUnitModel.locationTable[addr].seqNumber = seqNumber;
                 return true;
             }
