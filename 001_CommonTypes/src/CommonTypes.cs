@@ -260,10 +260,10 @@ namespace RxCommonTypes {
         public override bool Equals(object obj) {
             if (!(obj is Command)) return false;
             Command c = (Command)obj;
-            return (c.kind == kind && ((Object)c.avps).Equals(avps));
+            return (c.kind == kind && c.avps.Equals(avps));
         }
         public override int GetHashCode() {
-            return ((Object)kind).GetHashCode() + 7 * ((Object)avps).GetHashCode();
+            return kind.GetHashCode() + 7 * avps.GetHashCode();
         }
 
         public static SessionKind ProcessAAR(Command cmd) {

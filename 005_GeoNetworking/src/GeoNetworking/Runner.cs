@@ -20,14 +20,14 @@ namespace GeoNetworking
             Console.Out.WriteLine("/" + result);
 
             Console.Out.Write("GeoUnicast(" + mid + ")");
-            GNPacket out1 = (GNPacket) GeoNetworkingUnitModel.GeoUnicast("A", mid);
+            GNPacket out1 = GeoNetworkingUnitModel.GeoUnicast("A", mid);
             Console.Out.WriteLine("/" + out1);
 
             Console.Out.WriteLine("LTRecordExpires(" + mid + ")");
             GeoNetworkingUnitModel.LTRecordExpires(mid);
 
             Console.Out.Write("GeoUnicast(" + mid + ")");
-            out1 = (GNPacket) GeoNetworkingUnitModel.GeoUnicast("A", mid);
+            out1 = GeoNetworkingUnitModel.GeoUnicast("A", mid);
             Console.Out.WriteLine("/" + out1);
 
             Console.Out.Write("LSRequestReceived(" + packetDiscarded2 + ")");
@@ -47,11 +47,11 @@ namespace GeoNetworking
             GNPacket lsRep1 = GNPacketPool.lsRep1;
             GNPacket lsRep2 = GNPacketPool.lsRep2;
             Console.Out.Write("GeoUnicast(" + mid + ")");
-            GNPacket out1 = (GNPacket) GeoNetworkingUnitModel.GeoUnicast("A", mid);
+            GNPacket out1 = GeoNetworkingUnitModel.GeoUnicast("A", mid);
             Console.Out.WriteLine("/" + out1);
 
             Console.Out.Write("GeoUnicast(" + mid + ")");
-            out1 = (GNPacket) GeoNetworkingUnitModel.GeoUnicast("A", mid);
+            out1 = GeoNetworkingUnitModel.GeoUnicast("A", mid);
             Console.Out.WriteLine("/" + out1);
 
             Console.Out.Write("LSRequestReceived(" + packetDiscarded2 + ")");
@@ -111,11 +111,11 @@ namespace GeoNetworking
             GNPacket packet = GNPacketPool.lsReq3;
 
             Console.Out.WriteLine("GeoUnicast(" + mid + ")");
-            GNPacket packetOut = (GNPacket)GeoNetworkingUnitModel.GeoUnicast("A", mid);
+            GNPacket packetOut = GeoNetworkingUnitModel.GeoUnicast("A", mid);
             Console.Out.WriteLine(packetOut + " : " + packetOut.comHeader.hdType);
 
             Console.Out.WriteLine("LSTimer(" + mid + ")");
-            packetOut = (GNPacket)GeoNetworkingUnitModel.LSTimer(mid);
+            packetOut = GeoNetworkingUnitModel.LSTimer(mid);
             Console.Out.WriteLine(packetOut + " : " + packetOut.comHeader.hdType);
 
             Console.Out.WriteLine("LSRequestReceived(" + packet + ")");

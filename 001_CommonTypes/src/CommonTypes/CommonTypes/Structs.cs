@@ -417,7 +417,7 @@ namespace GNCommonTypes
         static GNPacket()
         {
             nullPacket = new GNPacket();
-            nullPacket.comHeader.version = (byte)255;
+            nullPacket.comHeader.version = 255;
             nullPacket.comHeader.hdType = HeaderType.NULL;
         }
 
@@ -438,7 +438,7 @@ namespace GNCommonTypes
 
         public override int GetHashCode()
         {
-            return this.comHeader.GetHashCode() + (int)this.seqNumber
+            return this.comHeader.GetHashCode() + this.seqNumber
                 + this.sourceLPV.GetHashCode() + this.destLPV.GetHashCode()
                 + this.soughtAddr.GetHashCode();
         }
