@@ -9,12 +9,8 @@ namespace GeoNetworking
         {
             GNAddress mid = GNAddressPool.a2;
             GNPacket packetToSend = GNPacketPool.lsReq1;
-            GNPacket packetDiscarded = GNPacketPool.lsReq2;
             GNPacket packetDiscarded2 = GNPacketPool.lsReq3;
-            GNPacket lsRep1 = GNPacketPool.lsRep1;
-            GNPacket lsRep2 = GNPacketPool.lsRep2;
             FullResult result;
-            GNPacket packetToDiscard = lsRep2;
             Console.Out.Write("LSRequestReceived(" + packetToSend + ")");
             result = GeoNetworkingUnitModel.LSRequestReceived(1);
             Console.Out.WriteLine("/" + result);
@@ -41,11 +37,7 @@ namespace GeoNetworking
         public static void MainX()
         {
             GNAddress mid = GNAddressPool.a2;
-            GNPacket packetToSend = GNPacketPool.lsReq1;
-            GNPacket packetDiscarded = GNPacketPool.lsReq2;
             GNPacket packetDiscarded2 = GNPacketPool.lsReq3;
-            GNPacket lsRep1 = GNPacketPool.lsRep1;
-            GNPacket lsRep2 = GNPacketPool.lsRep2;
             Console.Out.Write("GeoUnicast(" + mid + ")");
             GNPacket out1 = GeoNetworkingUnitModel.GeoUnicast("A", mid);
             Console.Out.WriteLine("/" + out1);
@@ -66,17 +58,13 @@ namespace GeoNetworking
         {
             GNAddress mid = GNAddressPool.a2;
             GNPacket packetToSend = GNPacketPool.lsReq1;
-            GNPacket packetDiscarded = GNPacketPool.lsReq2;
             GNPacket packetDiscarded2 = GNPacketPool.lsReq3;
-            GNPacket lsRep1 = GNPacketPool.lsRep1;
-            GNPacket lsRep2 = GNPacketPool.lsRep2;
 
             Console.Out.Write("LSRequestReceived(" + packetDiscarded2 + ")");
             FullResult result = GeoNetworkingUnitModel.LSRequestReceived(3);
             Console.Out.WriteLine("/" + result);
             
-            GNPacket packetToDiscard = packetToSend;
-            Console.Out.Write("LSRequestReceived(" + packetToDiscard + ")");
+            Console.Out.Write("LSRequestReceived(" + packetToSend + ")");
             result = GeoNetworkingUnitModel.LSRequestReceived(1);
             Console.Out.WriteLine("/" + result);
 
@@ -90,14 +78,8 @@ namespace GeoNetworking
 
         public static void Main()
         {
-            GNAddress mid = GNAddressPool.a2;
-            GNPacket packetToSend = GNPacketPool.lsRep1;
-            GNPacket packetDiscarded = GNPacketPool.lsRep2;
             GNPacket packetDiscarded2 = GNPacketPool.lsRep3;
-            GNPacket lsRep1 = GNPacketPool.lsRep4;
-            GNPacket lsRep2 = GNPacketPool.lsRep5;
             FullResult result;
-            GNPacket packetToDiscard = packetToSend;
             Console.Out.Write("LSReplyReceived(" + packetDiscarded2 + ")");
             result = GeoNetworkingUnitModel.LSReplyReceived(5);
             Console.Out.WriteLine("/" + result);
@@ -119,7 +101,7 @@ namespace GeoNetworking
             Console.Out.WriteLine(packetOut + " : " + packetOut.comHeader.hdType);
 
             Console.Out.WriteLine("LSRequestReceived(" + packet + ")");
-            FullResult result = GeoNetworkingUnitModel.LSRequestReceived(3); ;
+            FullResult result = GeoNetworkingUnitModel.LSRequestReceived(3);
             Console.Out.WriteLine(result);
 
             return;

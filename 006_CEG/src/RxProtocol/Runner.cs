@@ -14,8 +14,6 @@ namespace RxProtocol
 
             RxCommonTypes.Command cmd01=RxCommonTypes.CommandPool.cmd01;
             RxCommonTypes.Command cmd02 = RxCommonTypes.CommandPool.cmd02;
-            RxCommonTypes.Command cmd03 = RxCommonTypes.CommandPool.cmd03;
-            RxCommonTypes.Command cmd04 = RxCommonTypes.CommandPool.cmd04;
             RxCommonTypes.Command cmd05 = RxCommonTypes.CommandPool.cmd05;
 
             Console.Out.Write("Before GetRxMessageRule(" + cmd01 + ")");
