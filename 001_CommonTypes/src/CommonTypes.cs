@@ -178,18 +178,18 @@ namespace RxCommonTypes {
 
         public static AVP getMCDforSPSAVP() {
             AVP m = new AVP(MediaComponentDescCode, "");
-            m.items = m.items.Add(new AVP(518, "0"));
+            m.items = m.items.Add(new AVP(MediaComponentNumberCode, "0"));
             AVP f = new AVP(519, "");
-            f.items = f.items.Add(new AVP(509, FlowNumber_0));
+            f.items = f.items.Add(new AVP(FlowNumberCode, FlowNumber_0));
             f.items = f.items.Add(new AVP(512, FlowUsage_AFSignalling));
             m.items = m.items.Add(f);
             return m;
         }
         public static AVP getMCDforSFIPAVP() {
             AVP m = new AVP(MediaComponentDescCode, "");
-            m.items = m.items.Add(new AVP(518, "0"));
+            m.items = m.items.Add(new AVP(MediaComponentNumberCode, "0"));
             AVP f = new AVP(519, "");
-            f.items = f.items.Add(new AVP(509, "1"));
+            f.items = f.items.Add(new AVP(FlowNumberCode, "1"));
             f.items = f.items.Add(new AVP(512, FlowUsage_AFSignalling));
             f.items = f.items.Add(new AVP(511, "ENABLED"));
             f.items = f.items.Add(new AVP(529, "SIP"));
@@ -198,9 +198,9 @@ namespace RxCommonTypes {
         }
         public static AVP getMCDforIPFlMan() {
             AVP m = new AVP(MediaComponentDescCode, "");
-            m.items = m.items.Add(new AVP(518, "0"));
+            m.items = m.items.Add(new AVP(MediaComponentNumberCode, "0"));
             AVP f = new AVP(519, "");
-            f.items = f.items.Add(new AVP(509, FlowNumber_0));
+            f.items = f.items.Add(new AVP(FlowNumberCode, FlowNumber_0));
             f.items = f.items.Add(new AVP(512, FlowUsage_RTCP));
             m.items = m.items.Add(f);
             return m;

@@ -150,7 +150,7 @@ namespace GeoNetworking {
         
         private static GNCommonTypes.FullResult fres;
         
-        private static int SN_MAX = 65535;
+        private static int SN_MAX = ushort.MaxValue;
         
         private static ushort GetSequenceNumber() {
             ushort retval = GeoNetworkingUnitModel.seqNumber;
