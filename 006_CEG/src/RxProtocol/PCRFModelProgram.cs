@@ -185,7 +185,7 @@ namespace RxProtocol
                     rs = new RxCommonTypes.Command(RxCommonTypes.CommandKind.ASReq);
                     rs.avps = rs.avps.Add(RxCommonTypes.AVP.getSessionIdAVP(sid));
                     break;                
-                #region Mod - refactored
+                #region Mod
                 case RxCommonTypes.PCRFEventKind.IPCANTpChNotifn:
                     Microsoft.Modeling.Condition.IsTrue(s.kind==RxCommonTypes.SessionKind.IPCTChg);
                     Microsoft.Modeling.Requirement.Capture("PCRF 4.4.6.4");
